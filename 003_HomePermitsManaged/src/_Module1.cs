@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
@@ -93,5 +94,63 @@ namespace HomePermitsManaged
         /// </summary>
         [DllImport("HomePermits.dll", EntryPoint = "WriteCookieValue", CallingConvention = CallingConvention.Cdecl)]
         public static extern int HomePermits_WriteCookieValue(char* D, char* N, char* KeyName, char* KeyValue);
+
+        /// <summary>
+        /// The key comes back as a pointer to a VALLETRA_KEY_CONTENTS that the native library owns,
+        /// or null when there is no key.
+        /// </summary>
+        [DllImport("HomePermits.dll", EntryPoint = "PermissionToLaunch", CallingConvention = CallingConvention.Cdecl)]
+        public static extern int HomePermits_PermissionToLaunch(char* Component, [MarshalAs(UnmanagedType.U1)] bool bShowUI, IntPtr hWnd, VALLETRA_KEY_CONTENTS** ppKey, [MarshalAs(UnmanagedType.U1)] bool bCheckForUpdates);
+
+        [DllImport("HomePermits.dll", EntryPoint = "GetCDKey", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static extern bool HomePermits_GetCDKey(char* Component, VALLETRA_KEY_CONTENTS** ppKey);
+
+        /// <summary>
+        /// Both values are copied into the caller's buffers of the given lengths in characters, the
+        /// terminating null included.
+        /// </summary>
+        [DllImport("HomePermits.dll", EntryPoint = "GetSuiteGUIDAndSuiteCDKey", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static extern bool HomePermits_GetSuiteGUIDAndSuiteCDKey(char* Component, char* SuiteGUID, int SuiteGUIDLength, char* SuiteCDKey, int SuiteCDKeyLength);
+
+        /// <summary>
+        /// The GUIDs come back as one ';'-separated string in the caller's buffer; returns their
+        /// count.
+        /// </summary>
+        [DllImport("HomePermits.dll", EntryPoint = "GetLocalGUIDs", CallingConvention = CallingConvention.Cdecl)]
+        public static extern int HomePermits_GetLocalGUIDs(char* GUIDs, int GUIDsLength);
+
+        /// <summary>
+        /// Returns non-zero when the certificate holds the value and it was copied to the buffer.
+        /// </summary>
+        [DllImport("HomePermits.dll", EntryPoint = "GetValue", CallingConvention = CallingConvention.Cdecl)]
+        public static extern int HomePermits_GetValue(char* CertificateGUID, char* ValueName, char* Value, int ValueLength);
+
+        /// <summary>
+        /// Returns the raw emFeatureEnabledState value.
+        /// </summary>
+        [DllImport("HomePermits.dll", EntryPoint = "IsFeatureEnabled", CallingConvention = CallingConvention.Cdecl)]
+        public static extern uint HomePermits_IsFeatureEnabled(char* Feature);
+
+        [DllImport("HomePermits.dll", EntryPoint = "IsRegistered", CallingConvention = CallingConvention.Cdecl)]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static extern bool HomePermits_IsRegistered(char* Component);
+
+        [DllImport("HomePermits.dll", EntryPoint = "DoRegister", CallingConvention = CallingConvention.Cdecl)]
+        public static extern int HomePermits_DoRegister(char* Component, char* Language, IntPtr hWnd, [MarshalAs(UnmanagedType.U1)] bool bForce);
+
+        /// <summary>
+        /// Returns the raw emUpdatesReturnCode value.
+        /// </summary>
+        [DllImport("HomePermits.dll", EntryPoint = "InvokeUpdate", CallingConvention = CallingConvention.Cdecl)]
+        public static extern uint HomePermits_InvokeUpdate(char* Component, char* Language, [MarshalAs(UnmanagedType.U1)] bool bRunInBackground);
+
+        /// <summary>
+        /// The supported languages go in as one ';'-separated string; the chosen LANGID is written
+        /// to LangID only on success. Returns the raw emLS_ReturnCode value.
+        /// </summary>
+        [DllImport("HomePermits.dll", EntryPoint = "GetUserLanguage", CallingConvention = CallingConvention.Cdecl)]
+        public static extern uint HomePermits_GetUserLanguage(char* SupportedLanguages, ushort* LangID);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
@@ -268,6 +269,12 @@ namespace HomePermitsManaged
             }
         }
 
+        // Lets HomePermitsAPI point this key at the contents the native library returned.
+        internal unsafe void SetContent(VALLETRA_KEY_CONTENTS* content)
+        {
+            _content = content;
+        }
+
         public void Release()
         {
             // Stops the finalizer from running again when the object is collected.
@@ -392,6 +399,169 @@ namespace HomePermitsManaged
 							}
 						}
 					}
+				}
+			}
+		}
+
+		// Size, in characters, of the buffers that native code copies strings into.
+		private const int _BufferLength = 1024;
+
+		// Check the permission to launch a component; the key found, if any, is handed to valletraKey.
+		public emHomePermitsReturnCode PermissionToLaunchManaged(string Component, bool bShowUI, IntPtr hWnd, ValletraKeyClass valletraKey, bool bCheckForUpdates)
+		{
+			unsafe
+			{
+				fixed(char *pComponent = Component)
+				{
+					VALLETRA_KEY_CONTENTS* pKey = null;
+					int rtn = NativeMethods.HomePermits_PermissionToLaunch(pComponent, bShowUI, hWnd, &pKey, bCheckForUpdates);
+					valletraKey.SetContent(pKey);
+					return (emHomePermitsReturnCode) rtn;
+				}
+			}
+		}
+
+		// Get the CD key of a component; false when it has none.
+		public bool GetCDKeyManaged(string Component, ValletraKeyClass valletraKey)
+		{
+			unsafe
+			{
+				fixed(char *pComponent = Component)
+				{
+					VALLETRA_KEY_CONTENTS* pKey = null;
+					bool found = NativeMethods.HomePermits_GetCDKey(pComponent, &pKey);
+					valletraKey.SetContent(pKey);
+					return found;
+				}
+			}
+		}
+
+		// Get the suite GUID and suite CD key of a component; both stay as they were on failure.
+		public bool GetSuiteGUIDAndSuiteCDKeyManaged(string Component, ref string SuiteGUID, ref string SuiteCDKey)
+		{
+			unsafe
+			{
+				char* pGUID = stackalloc char[_BufferLength];
+				char* pCDKey = stackalloc char[_BufferLength];
+				pGUID[0] = '\0';
+				pCDKey[0] = '\0';
+				fixed(char *pComponent = Component)
+				{
+					if (!NativeMethods.HomePermits_GetSuiteGUIDAndSuiteCDKey(pComponent, pGUID, _BufferLength, pCDKey, _BufferLength))
+					{
+						return false;
+					}
+				}
+				SuiteGUID = new String(pGUID);
+				SuiteCDKey = new String(pCDKey);
+				return true;
+			}
+		}
+
+		// Add the GUIDs of the local certificates to GUIDs; returns how many the library reported.
+		public int GetLocalGUIDsManaged(ArrayList GUIDs)
+		{
+			unsafe
+			{
+				char* pGUIDs = stackalloc char[_BufferLength];
+				pGUIDs[0] = '\0';
+				int rtn = NativeMethods.HomePermits_GetLocalGUIDs(pGUIDs, _BufferLength);
+				foreach (string guid in new String(pGUIDs).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					GUIDs.Add(guid);
+				}
+				return rtn;
+			}
+		}
+
+		// Read a named value from a certificate; Value keeps what it held when there is none.
+		public int GetValueManaged(string CertificateGUID, string ValueName, ref string Value)
+		{
+			unsafe
+			{
+				char* pValue = stackalloc char[_BufferLength];
+				pValue[0] = '\0';
+				fixed(char *pCertificateGUID = CertificateGUID)
+				{
+					fixed(char *pValueName = ValueName)
+					{
+						int rtn = NativeMethods.HomePermits_GetValue(pCertificateGUID, pValueName, pValue, _BufferLength);
+						if (rtn != 0)
+						{
+							Value = new String(pValue);
+						}
+						return rtn;
+					}
+				}
+			}
+		}
+
+		// Query the state of a named feature.
+		public emFeatureEnabledState IsFeatureEnabledManaged(string Feature)
+		{
+			unsafe
+			{
+				fixed(char *pFeature = Feature)
+				{
+					return (emFeatureEnabledState) NativeMethods.HomePermits_IsFeatureEnabled(pFeature);
+				}
+			}
+		}
+
+		// Is the component registered?
+		public bool IsRegisteredManaged(string Component)
+		{
+			unsafe
+			{
+				fixed(char *pComponent = Component)
+				{
+					return NativeMethods.HomePermits_IsRegistered(pComponent);
+				}
+			}
+		}
+
+		// Start the registration of a component.
+		public int DoRegisterManaged(string Component, string Language, IntPtr hWnd, bool bForce)
+		{
+			unsafe
+			{
+				fixed(char *pComponent = Component)
+				{
+					fixed(char *pLanguage = Language)
+					{
+						return NativeMethods.HomePermits_DoRegister(pComponent, pLanguage, hWnd, bForce);
+					}
+				}
+			}
+		}
+
+		// Start the update check of a component.
+		public emUpdatesReturnCode InvokeUpdateManaged(string Component, string Language, bool bRunInBackground)
+		{
+			unsafe
+			{
+				fixed(char *pComponent = Component)
+				{
+					fixed(char *pLanguage = Language)
+					{
+						return (emUpdatesReturnCode) NativeMethods.HomePermits_InvokeUpdate(pComponent, pLanguage, bRunInBackground);
+					}
+				}
+			}
+		}
+
+		// Let the user pick one of the supported languages; LangID keeps its value on failure.
+		public emLS_ReturnCode GetUserLanguageManaged(ArrayList SupportedLanguages, ref ushort LangID)
+		{
+			unsafe
+			{
+				string languages = String.Join(";", (string[]) SupportedLanguages.ToArray(typeof(string)));
+				ushort langID = LangID;
+				fixed(char *pLanguages = languages)
+				{
+					emLS_ReturnCode rtn = (emLS_ReturnCode) NativeMethods.HomePermits_GetUserLanguage(pLanguages, &langID);
+					LangID = langID;
+					return rtn;
 				}
 			}
 		}
