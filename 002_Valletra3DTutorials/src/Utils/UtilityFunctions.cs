@@ -86,32 +86,32 @@ namespace Valletra._3DTutorials.Utils
                 _TrialState = TrialValue.NoTrial;
                 switch ( rc )
                 {
-                    case emHomePermitsReturnCode.HOMEPERMIT_RETURN_CODE_OK:
+                    case emHomePermitsReturnCode.eApplicationHasPermission:
                     {
                         result = LaunchException.None;
                         break;
                     }
 
-                    case emHomePermitsReturnCode.HOMEPERMIT_RETURN_CORRUPT_INSTALL:
+                    case emHomePermitsReturnCode.eCorruptInstallationNoPermission:
                     {
                         result = LaunchException.CorruptInstall;
                         break;
                     }
 
-                    case emHomePermitsReturnCode.HOMEPERMIT_RETURN_FAILEDEULA:
+                    case emHomePermitsReturnCode.eFailedEULA:
                     {
                         result = LaunchException.FailedEULA;
                         break;
                     }
 
-                    case emHomePermitsReturnCode.HOMEPERMIT_RETURN_TRIALEXPIRED:
+                    case emHomePermitsReturnCode.eTrialExpiredNoPermission:
                     {
                         _TrialState = TrialValue.TrialExpired;
                         result = LaunchException.Expired;
                         break;
                     }
 
-                    case emHomePermitsReturnCode.HOMEPERMIT_RETURN_TRIALRUNNING:
+                    case emHomePermitsReturnCode.eTrialModeHasPermission:
                     {
                         _TrialState = TrialValue.InTrial;
                         result = LaunchException.Trial;

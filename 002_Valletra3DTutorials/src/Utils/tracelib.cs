@@ -149,6 +149,17 @@ namespace Valletra._3DTutorials.Utils
         #region Private Methods ---
         private static void TraceFormat(ETraceLevel eLevel, ETraceInfo eInfo, string format, params object[] arg)
         {
+            IntPtr hTraceApp = FindTraceApplicationOrZero();
+            if (hTraceApp == IntPtr.Zero)
+            {
+                return;
+            }
+
+            string strMessage = string.Format(format, arg);
+            // Both helpers count stack frames from here, so they are called from this method only.
+            AttachMiscTraceInfo(ref strMessage, eInfo);
+            AttachStackTraceInfo(ref strMessage, eInfo);
+            TraceSend(hTraceApp, eLevel, strMessage);
         }
 
         /// <summary>
@@ -216,6 +227,36 @@ namespace Valletra._3DTutorials.Utils
 
         private static void TraceFormat(ETraceLevel eLevel, ETraceInfo eInfo, Exception ex)
         {
+            IntPtr hTraceApp = FindTraceApplicationOrZero();
+            if (hTraceApp == IntPtr.Zero)
+            {
+                return;
+            }
+
+            string strMessage = ex.ToString();
+            AttachMiscTraceInfo(ref strMessage, eInfo);
+            AttachStackTraceInfo(ref strMessage, eInfo);
+            TraceSend(hTraceApp, eLevel, strMessage);
+        }
+
+        /// <summary>
+        /// The trace window, or IntPtr.Zero when there is none or no user32 to ask (as under Mono),
+        /// in which case the message is dropped.
+        /// </summary>
+        private static IntPtr FindTraceApplicationOrZero()
+        {
+            try
+            {
+                return FindTraceApplication();
+            }
+            catch (DllNotFoundException)
+            {
+                return IntPtr.Zero;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return IntPtr.Zero;
+            }
         }
 
         private static void TraceSend(IntPtr hTraceApp, ETraceLevel eLevel, string strMessage)
