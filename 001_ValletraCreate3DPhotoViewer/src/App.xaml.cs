@@ -417,9 +417,9 @@ namespace Valletra.Create3DPhotoViewer
 
         public bool OnMenuCommand(AppMode mode, AppMenuCommands cmd)
         {
-            // Mode None marks commands owned by the application itself; any other mode is
+            // Mode General marks commands owned by the application itself; any other mode is
             // forwarded to that mode's view model, and that result is returned instead of true.
-            if (AppMode.None == mode)
+            if (AppMode.General == mode)
             {
                 switch (cmd)
                 {
@@ -484,7 +484,7 @@ namespace Valletra.Create3DPhotoViewer
             else
             {
                 BaseViewModel vm = _NavViewManager.GetViewModel(mode) as BaseViewModel;
-                // Assumes every mode other than None has a view model deriving from BaseViewModel.
+                // Assumes every mode other than General has a view model deriving from BaseViewModel.
                 return vm.OnMenuCommand(cmd);
             }
             return true;

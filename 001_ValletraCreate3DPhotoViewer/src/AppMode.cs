@@ -6,6 +6,7 @@ namespace Valletra.Create3DPhotoViewer
         /// <summary>
         /// Working states of the main window, passed to ChangeMode.
         /// </summary>
+        InvalidMode,    //No mode yet; the default of NavViewManager.CurrentMode.
         General,        //Still General mode.
         ImportImage,    //Splash mode
         EditImage,    // Output mode

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Media;
 
 using Valletra.Create3DPhotoViewer.Models;
-using Valletra.Create3DPhotoViewer.View.EditImage;
 
 namespace Valletra.Create3DPhotoViewer.Controller
 {

@@ -718,7 +718,7 @@ namespace Valletra.Create3DPhotoViewer.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to &lt;Undefined filter type&gt;.
+        ///   Looks up a localized string similar to Image (*.bmp;*.jpeg;*.jpg;*.png)|*.bmp;*.jpeg;*.jpg;*.png.
         /// </summary>
         public static string ImportImg_CommonImageFilter {
             get {

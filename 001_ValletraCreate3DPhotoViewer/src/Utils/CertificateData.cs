@@ -101,32 +101,32 @@ namespace Valletra.Create3DPhotoViewer.Utils
                 // Unrecognised return codes are treated as a corrupt install.
                 switch (returnCode)
                 {
-                    case emHomePermitsReturnCode.HOMEPERMITS_SUCCESS:
+                    case emHomePermitsReturnCode.eApplicationHasPermission:
                         {
                             launchResult = LaunchException.None;
                         }
                         break;
 
-                    case emHomePermitsReturnCode.HOMEPERMITS_CORRUPT_INSTALL:
+                    case emHomePermitsReturnCode.eCorruptInstallationNoPermission:
                         {
                             launchResult = LaunchException.CorruptInstall;
                         }
                         break;
 
-                    case emHomePermitsReturnCode.HOMEPERMITS_FAILED_EULA:
+                    case emHomePermitsReturnCode.eFailedEULA:
                         {
                             launchResult = LaunchException.FailedEULA;
                         }
                         break;
 
-                    case emHomePermitsReturnCode.HOMEPERMITS_EXPIRED:
+                    case emHomePermitsReturnCode.eTrialExpiredNoPermission:
                         {
                             _TrialState = TrialValue.TrialExpired;
                             launchResult = LaunchException.Expired;
                         }
                         break;
 
-                    case emHomePermitsReturnCode.HOMEPERMITS_TRIAL:
+                    case emHomePermitsReturnCode.eTrialModeHasPermission:
                         {
                             _TrialState = TrialValue.InTrial;
                             launchResult = LaunchException.Trial;
@@ -470,8 +470,8 @@ namespace Valletra.Create3DPhotoViewer.Utils
             bool isEnabled = false;
             try
             {
-                // Only FEATURE_ENABLED counts. Any other state, or an exception, gives false.
-                isEnabled = _HomePermits.IsFeatureEnabledManaged(feature) == emFeatureEnabledState.FEATURE_ENABLED;
+                // Only eFeatureEnabled counts. Any other state, or an exception, gives false.
+                isEnabled = _HomePermits.IsFeatureEnabledManaged(feature) == emFeatureEnabledState.eFeatureEnabled;
             }
             catch (Exception x)
             {

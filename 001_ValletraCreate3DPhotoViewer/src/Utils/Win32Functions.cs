@@ -109,6 +109,16 @@ namespace Valletra.Create3DPhotoViewer.Utils
         public const string RegistryLegalRTFPathKey = "LegalRTF Path";
 
         public const string InstalledTutorialAppName = "3DTutorials1.exe";
+
+        /// <summary>
+        /// The licence key validator's arguments: its vector folder under the common application
+        /// data folder, the activation address, the trial type and length in days, the feature byte.
+        /// </summary>
+        public const string LicenseVectorFolder = @"Valletra\PhotoCreator3D\License";
+        public const string ActivateURL = "http://activate.vendor.example/activate.aspx";
+        public const int TrialType = 1;
+        public const int TrialExpirationDays = 10;
+        public const int FeatureByte = 0;
         public const string HelpFolderName = "3DPhotoCreator";
     }
 }
