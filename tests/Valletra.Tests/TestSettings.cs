@@ -24,5 +24,13 @@ namespace Valletra.Tests
             get { return (bool)this["IsFirstLaunch"]; }
             set { this["IsFirstLaunch"] = value; }
         }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string RegistrationURL
+        {
+            get { return (string)this["RegistrationURL"]; }
+            set { this["RegistrationURL"] = value; }
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace Valletra.Tests
     /// <summary>
     /// The rules that 3D Tutorials' start and page choice rest on.
     /// </summary>
-    [Collection(RegistryCollection.Name)]
+    [Collection(ProgramCollection.Name)]
     public class TutorialsUtilityFunctionsTests
     {
         [Fact]
@@ -63,7 +63,7 @@ namespace Valletra.Tests
         public void ProductNameDefaultsWithoutCertificateAndIsRecorded()
         {
             Assert.Equal("Valletra Creator 2011", UtilityFunctions.ProductName);
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryFixture.PreferenceKey))
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(ProgramFixture.PreferenceKey))
             {
                 Assert.Equal("Valletra Creator 2011", key.GetValue("ProductName"));
             }
