@@ -479,6 +479,12 @@ namespace Valletra.Create3DPhotoViewer
                     case AppMenuCommands.SendFeedback:
                         Process.Start(UtilityFunctions.ComposeRedirectURL(EnteredProductKey, Valletra.Create3DPhotoViewer.Utils.UtilityFunctions.RedirectType.feedback));
                         break;
+                    case AppMenuCommands.Buy3DGlasses:
+                        Process.Start(UtilityFunctions.ComposeRedirectURL(EnteredProductKey, Valletra.Create3DPhotoViewer.Utils.UtilityFunctions.RedirectType.Buy3d));
+                        break;
+                    case AppMenuCommands.Promotion:
+                        this.WindowService.ShowDialog(Valletra.Create3DPhotoViewer.WindowService.DialogBoxType.Promotion.ToString());
+                        break;
                 }
             }
             else

@@ -24,6 +24,7 @@ namespace Valletra.Create3DPhotoViewer
         /// </summary>
         PurseInfo, //Purchase Valletra products online
         Buy3DGlasses,// Purchase 3D Glasses link
-        About //Show About box
+        About, //Show About box
+        Promotion //Show the promotion window
     } 
 }
