@@ -109,6 +109,7 @@ namespace Valletra.Create3DPhotoViewer.Utils
         public const string RegistryLegalRTFPathKey = "LegalRTF Path";
 
         public const string InstalledTutorialAppName = "3DTutorials1.exe";
+        public const string HelpFolderName = "3DPhotoCreator";
 
         /// <summary>
         /// The licence key validator's arguments: its vector folder under the common application
@@ -119,6 +120,5 @@ namespace Valletra.Create3DPhotoViewer.Utils
         public const int TrialType = 1;
         public const int TrialExpirationDays = 10;
         public const int FeatureByte = 0;
-        public const string HelpFolderName = "3DPhotoCreator";
     }
 }
