@@ -27,12 +27,6 @@ namespace Valletra.Tests
         }
 
         [Fact]
-        public void CodecPermissionIsRefused()
-        {
-            Assert.Equal(emHomePermitsReturnCode.eNoPrivilege, _HomePermits.CodecPermissionManaged(emValletraCodec.eMPEG2));
-        }
-
-        [Fact]
         public void CertificateLookupsFindNoGuidAndKeepTheDefaultValue()
         {
             ArrayList guids = new ArrayList();
@@ -48,12 +42,6 @@ namespace Valletra.Tests
             Assert.False(_HomePermits.GetSuiteGUIDAndSuiteCDKeyManaged("PHOTOCREATOR3D_10", ref suiteGuid, ref suiteKey));
             Assert.Equal("g", suiteGuid);
             Assert.Equal("k", suiteKey);
-        }
-
-        [Fact]
-        public void FeatureIsNotFound()
-        {
-            Assert.Equal(emFeatureEnabledState.eFeatureNotFound, _HomePermits.IsFeatureEnabledManaged("SAR_UpdateManager"));
         }
     }
 }

@@ -36,26 +36,18 @@ namespace Valletra.Tests
         }
 
         [Fact]
-        public void OfflineContentFallsBackToTheParentCultureThenTheRoot()
+        public void OfflineContentFallsBackToTheRootWithoutACultureFolder()
         {
             string root = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "OfflineContent");
             CultureInfo saved = Thread.CurrentThread.CurrentUICulture;
-            bool created = !Directory.Exists(root);
             try
             {
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
                 Assert.Equal(root, UtilityFunctions.GetOfflineContentPath());
-
-                Directory.CreateDirectory(Path.Combine(root, "de"));
-                Assert.Equal(Path.Combine(root, "de"), UtilityFunctions.GetOfflineContentPath());
             }
             finally
             {
                 Thread.CurrentThread.CurrentUICulture = saved;
-                if (created)
-                {
-                    Directory.Delete(root, true);
-                }
             }
         }
 

@@ -204,12 +204,6 @@ namespace Valletra.Create3DPhotoViewer.Utils.UTrace
 
         #endregion
 
-        #region Constructor ---
-
-        public TraceOut() { }
-
-        #endregion
-
         #region Private Members
         private static string m_strComponentName = "";
         #endregion
@@ -221,12 +215,8 @@ namespace Valletra.Create3DPhotoViewer.Utils.UTrace
             /// These layout constants are shared with the receiving window and must match what it
             /// expects byte for byte.
             /// </summary>
-            public const int iSignature = 0x55543132;
             public const int iSizeTraceComponentName = 64;
             public const int iSizeTraceMessage = 1024;
-            public const string strTraceWindowClassName = "Sonic Solutions::Trace::1.0";
-            public const int lTraceMessageVersion = 0x10001;
-            public const int lMessageSignature = 0x08141994;
         }
         #endregion
 
@@ -248,7 +238,7 @@ namespace Valletra.Create3DPhotoViewer.Utils.UTrace
                 // Example: a 30-character message gives 81 + 30 + 1 = 112 bytes. The final 1 is
                 // the message's terminating null.
                 m_iSize = 81 + message.Length + 1; // 81 is the size of the structure up to m_straMessage
-                // Same value as UTraceSecrets.iSignature; the two must stay equal.
+                // The signature the receiving window expects.
                 m_iSignature = 0x55543132;
                 m_eTraceLevel = (int)level;
             }
