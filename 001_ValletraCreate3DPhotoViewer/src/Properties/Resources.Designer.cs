@@ -114,7 +114,7 @@ namespace Valletra.Create3DPhotoViewer.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Product:.
+        ///   Looks up a localized string similar to Product: {0} {1} {2}.
         /// </summary>
         public static string AboutWnd_ProductGeneral {
             get {
@@ -123,7 +123,7 @@ namespace Valletra.Create3DPhotoViewer.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Technical Support:.
+        ///   Looks up a localized string similar to Technical Support: {0}.
         /// </summary>
         public static string AboutWnd_TechnicalSupport {
             get {
@@ -682,7 +682,7 @@ namespace Valletra.Create3DPhotoViewer.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to (*.bmp;*.jpeg;*.jpg;*.png;*.gif;*.mpo;*.jps)|*.bmp;*.jpeg;*.jpg;*.png;*.gif;*.mpo;*.jps.
+        ///   Looks up a localized string similar to (*.bmp;*.jpeg;*.jpg;*.png;*.gif;*.mpo;*.jps)|*.bmp;*.jpeg;*.jpg;*.png;*.gif;*.mpo;*.jps|Side By Side Image (*.jpg;*.jpeg)|*.jpg;*.jpeg|Over/Under Image (*.jpg;*.oul)|*.jpg;*.oul|2D Image (*.bmp;*.jpeg;*.jpg;*.png)| *.bmp;*.jpeg;*.jpg;*.png.
         /// </summary>
         public static string ImportImg_AllImageFilter {
             get {
@@ -898,7 +898,7 @@ namespace Valletra.Create3DPhotoViewer.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cross eyes 3D Image (*.jpg;*.jps;*.oul;*.jpeg;*.mpo)|*.jpg;*.jps;*.oul;*.jpeg;*.mpo.
+        ///   Looks up a localized string similar to JPEG Image (*.jpg)|*.jpg|Bitmap Image (*.bmp)|*.bmp|PNG Image (*.png)|*.png|JPS Image (*.jps)|*.jps|Side By Side Image (*.jpg)|*.jpg|Over/Under Image (*.jpg)|*.jpg|MPO Image (*.mpo)|*.mpo.
         /// </summary>
         public static string PreviewImg_ImageFilter {
             get {
