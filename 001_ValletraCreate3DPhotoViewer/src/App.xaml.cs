@@ -29,6 +29,11 @@ namespace Valletra.Create3DPhotoViewer
         private int _ImgDepthIncrement = 5;
 
         /// <summary>
+        /// Set once the saved preferences are restored at startup; only then are they saved on exit.
+        /// </summary>
+        private bool _SettingsRestored = false;
+
+        /// <summary>
         /// The current rotational increment of the image.
         /// </summary>
         private double _ImgRotationalIncrement = 0.25;
@@ -59,6 +64,7 @@ namespace Valletra.Create3DPhotoViewer
             ImgRotationalIncrement = Settings.Default.ImgRotateStep;
             LatestFolderPath = Valletra.Create3DPhotoViewer.Properties.Settings.Default.LatestFolderPath;
             LatestSaveAsFolderPath = Valletra.Create3DPhotoViewer.Properties.Settings.Default.LatestSaveAsFolderPath;
+            _SettingsRestored = true;
 
             UtilityFunctions.Initialize(Valletra.Create3DPhotoViewer.Properties.Settings.Default);
 
@@ -171,6 +177,7 @@ namespace Valletra.Create3DPhotoViewer
                 if (null != key)
                 {
                     string path = key.GetValue(string.Empty) as string;
+                    key.Close();
                     // A registry entry pointing to a file that no longer exists counts as not
                     // installed.
                     if (!String.IsNullOrEmpty(path) && System.IO.File.Exists(path))
@@ -206,6 +213,7 @@ namespace Valletra.Create3DPhotoViewer
             if (null != key)
             {
                 cultureString = key.GetValue("Culture") as string;
+                key.Close();
             }
 
             // If culture is null, try assembly info
@@ -256,12 +264,16 @@ namespace Valletra.Create3DPhotoViewer
             if (null != AppClosing)
                 AppClosing(this, null);
 
-            // Save necessary state.
-            Valletra.Create3DPhotoViewer.Properties.Settings.Default.ImgDepthStep = ImgDepthIncrement;
-            Valletra.Create3DPhotoViewer.Properties.Settings.Default.ImgRotateStep = ImgRotationalIncrement;
-            Valletra.Create3DPhotoViewer.Properties.Settings.Default.LatestFolderPath = LatestFolderPath;
-            Valletra.Create3DPhotoViewer.Properties.Settings.Default.LatestSaveAsFolderPath = LatestSaveAsFolderPath;
-            Valletra.Create3DPhotoViewer.Properties.Settings.Default.Save();
+            // Save necessary state, only in the instance that restored it; a second launch that
+            // shuts itself down leaves the saved preferences alone.
+            if (_SettingsRestored)
+            {
+                Valletra.Create3DPhotoViewer.Properties.Settings.Default.ImgDepthStep = ImgDepthIncrement;
+                Valletra.Create3DPhotoViewer.Properties.Settings.Default.ImgRotateStep = ImgRotationalIncrement;
+                Valletra.Create3DPhotoViewer.Properties.Settings.Default.LatestFolderPath = LatestFolderPath;
+                Valletra.Create3DPhotoViewer.Properties.Settings.Default.LatestSaveAsFolderPath = LatestSaveAsFolderPath;
+                Valletra.Create3DPhotoViewer.Properties.Settings.Default.Save();
+            }
 
             base.OnExit(e);
         }

@@ -157,6 +157,7 @@ namespace Valletra._3DTutorials
             if ( regKey != null )
             {
                 userprefculture = regKey.GetValue("Culture") as string;
+                regKey.Close();
             }
 
             if ( string.IsNullOrEmpty(userprefculture) )

@@ -83,14 +83,13 @@ namespace Valletra.Tests
                 Assert.True(buyNow.Shown);
 
                 RegisterProductCtrlViewModel good = Form("ann@example.org");
+                good.RegisterLocation = "Russia";
                 good.RegisterCommand.Execute(null);
                 Assert.False(good.IsMailNotCorrect);
                 Assert.True(good.IsRegisterSuccess);
                 Assert.False(buyNow.Shown);
 
-                string[] fields = File.ReadAllLines(file).Single().Split('\t');
-                Assert.Equal(new[] { "ann@example.org", "Ann", "Lee" }, fields.Take(3));
-                Assert.Equal(new[] { "4242", "ESN" }, fields.Skip(4));
+                Assert.Equal(new[] { "ann@example.org", "Ann", "Lee", "RU", "4242", "ESN" }, File.ReadAllLines(file).Single().Split('\t'));
             }
             finally
             {

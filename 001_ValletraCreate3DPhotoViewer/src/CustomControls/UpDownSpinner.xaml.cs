@@ -78,7 +78,7 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
           "Minimum",
           typeof(decimal),
           typeof(UpDownSpinner),
-          new UIPropertyMetadata(DefaultMinimum, null, new CoerceValueCallback(ConstrainToRange)));
+          new UIPropertyMetadata(DefaultMinimum, new PropertyChangedCallback(OnRangeChanged)));
         #endregion
 
         //-------------------------------------------------------------------
@@ -108,7 +108,15 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
           "Maximum",
           typeof(decimal),
           typeof(UpDownSpinner),
-          new UIPropertyMetadata(DefaultMaximum, null, new CoerceValueCallback(ConstrainToRange)));
+          new UIPropertyMetadata(DefaultMaximum, new PropertyChangedCallback(OnRangeChanged)));
+
+        /// <summary>
+        /// A new Minimum or Maximum coerces Value again, so it stays within the range.
+        /// </summary>
+        private static void OnRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        {
+            obj.CoerceValue(ValueProperty);
+        }
         #endregion
 
         //----------------------------
@@ -377,13 +385,13 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
             foreach (char ch in text)
             {
                 // A character passes only if it is a digit, a negative sign while Minimum < 0, a
-                // positive sign while Maximum > 0, or a single '.' while the decimal format is
-                // shown. A ',' is never accepted from typing.
+                // positive sign while Maximum > 0, or a single decimal separator of the current
+                // culture while the decimal format is shown.
                 if (
                      (!char.IsDigit(ch)) &&
                      (!fmt.NegativeSign.Contains(ch.ToString()) || Minimum >= 0) &&
                      (!fmt.PositiveSign.Contains(ch.ToString()) || Maximum <= 0) &&
-                     !(DisplayDecimalFormat && !existingText.Contains(".") && ch == '.')
+                     !(DisplayDecimalFormat && !existingText.Contains(fmt.NumberDecimalSeparator) && fmt.NumberDecimalSeparator == ch.ToString())
 
                      )
                 {

@@ -36,7 +36,7 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
 
         /// <summary>
         /// Set when the browser lands on its own error page, so that the next ResetContent picks
-        /// OfflineContent. It is cleared on a successful navigation or when the frame collapses.
+        /// OfflineContent. It is cleared when a page is shown or when the frame collapses.
         /// </summary>
         bool _NavigationFailed = false;
         private System.Windows.Forms.WebBrowser _WebBrowser;
@@ -163,8 +163,10 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
 
         ~WebContentFrame()
         {
+            // The browser belongs to the UI thread, so it is disposed there, not on the
+            // finalizer thread.
             if (WebBrowserFrame != null)
-                WebBrowserFrame.Dispose();
+                Dispatcher.BeginInvoke(new Action(WebBrowserFrame.Dispose));
         }
 
         /// <summary>
@@ -181,9 +183,9 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
             if (WebGrid != null)
             {
                 WebGrid.Loaded += this.WebGrid_Loaded;
-                // The storyboard is a resource of the grid, not a named element. FindResource
-                // throws when the key is missing.
-                WebStoryboard = WebGrid.FindResource("PART_WebStoryboard") as Storyboard;
+                // The storyboard is a resource of the grid, not a named element. It stays null
+                // when the key is missing.
+                WebStoryboard = WebGrid.TryFindResource("PART_WebStoryboard") as Storyboard;
                 BackgroundRectangle = WebGrid.FindName("PART_BackgroundRectangle") as Rectangle;
                 SpinnerImage = WebGrid.FindName("PART_SpinnerImage") as Image;
                 WebWindowsFormsHost = WebGrid.FindName("PART_FormsHost") as WindowsFormsHost;
@@ -213,11 +215,12 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
 
         /// <summary>
         /// A failed navigation shows the browser's built-in error page, whose URL host is
-        /// ieframe.dll. That case reloads through ResetContent, which then picks OfflineContent.
+        /// ieframe.dll. That case reloads through ResetContent, which then picks OfflineContent;
+        /// when that fails as well, the error page is shown.
         /// </summary>
         void WebBrowserFrame_Navigated(object sender, System.Windows.Forms.WebBrowserNavigatedEventArgs e)
         {
-            if (WebBrowserFrame.Document.Url.Host.Equals("ieframe.dll"))
+            if (WebBrowserFrame.Document.Url.Host.Equals("ieframe.dll") && !_NavigationFailed)
             {
                 _NavigationFailed = true;
                 ResetContent();
@@ -228,8 +231,8 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
                 ShowWebControl = true;
             }
 
-            // After a failure the spinner keeps running through the fallback load. It stops only
-            // after a successful navigation.
+            // After a first failure the spinner keeps running through the fallback load. It stops
+            // once a page is shown.
             if(!_NavigationFailed)
             {
                 StopAnimation();
@@ -237,10 +240,10 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
         }
 
         /// <summary>
-        /// Picks the URL and navigates. OfflineContent is used only while EnableOnline is true and
-        /// the last navigation failed. With EnableOnline false, or an empty chosen URL, the whole
-        /// frame collapses and the failure flag resets, so the next enable tries online first. The
-        /// URL must be absolute, or new Uri throws.
+        /// Picks the URL and navigates. OfflineContent is used while EnableOnline is false or the
+        /// last navigation failed. With an empty chosen URL, the whole frame collapses and the
+        /// failure flag resets, so the next reset tries online first. The URL must be absolute,
+        /// or new Uri throws.
         /// </summary>
         public void ResetContent()
         {
@@ -249,8 +252,7 @@ namespace Valletra.Create3DPhotoViewer.CustomControls
                 ShowWebControl = false;
                 string URL = EnableOnline && !_NavigationFailed ? OnlineContent : OfflineContent;
 
-                if (EnableOnline == false ||
-                    String.IsNullOrEmpty(URL) == true)
+                if (String.IsNullOrEmpty(URL) == true)
                 {
                     _NavigationFailed = false;
                     this.Visibility = Visibility.Collapsed;

@@ -231,6 +231,7 @@ namespace Valletra.Create3DPhotoViewer.Utils
                             // if null or different values, record it
                             rkcu.SetValue("ProductName", _ProductName);
                         }
+                        rkcu.Close();
                     }
                 }
                 return _ProductName;

@@ -142,6 +142,7 @@ namespace Valletra.Create3DPhotoViewer.Utils
                         {
                             _ComponentName = Constants.DefaultComponentName;
                         }
+                        regKey.Close();
                     }
                 }
                 return _ComponentName;
@@ -166,6 +167,7 @@ namespace Valletra.Create3DPhotoViewer.Utils
                         {
                             _BuildLang = string.Empty;
                         }
+                        regKey.Close();
                     }
                 }
                 return _BuildLang;
@@ -191,6 +193,7 @@ namespace Valletra.Create3DPhotoViewer.Utils
                         {
                             _ProductID = (int)obj;
                         }
+                        regKey.Close();
                     }
                 }
                 return _ProductID;
@@ -212,6 +215,7 @@ namespace Valletra.Create3DPhotoViewer.Utils
                         {
                             _TLA = Constants.DefaultTLA;
                         }
+                        regKey.Close();
                     }
                 }
                 return _TLA;
@@ -251,6 +255,7 @@ namespace Valletra.Create3DPhotoViewer.Utils
                         {
                             _BuildNumber = string.Empty;
                         }
+                        regKey.Close();
                     }
                 }
                 return _BuildNumber;

@@ -86,6 +86,7 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                     _rtfPath = Path.Combine(_rtfPath,
                         string.Format("EMCCopyright{0}.rtf", UtilityFunctions.CurrentUICultureLCID));
                     }
+                moduleKey.Close();
             }
 
         }
@@ -114,7 +115,16 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                 return _CopyrightStream;
             }
 
-            set { _CopyrightStream = value; }
+            set
+            {
+                // A stream that is replaced is closed, so a null lets the next read open the file
+                // again.
+                if (_CopyrightStream != null && _CopyrightStream != value)
+                {
+                    _CopyrightStream.Close();
+                }
+                _CopyrightStream = value;
+            }
         }
 
         public string AboutProductInfo

@@ -95,18 +95,22 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
             switch (key)
             {
                 // Arrow keys step the image once per press through the same path as the slide
-                // buttons.
+                // buttons, and only while that button is enabled.
                 case Key.Down:
-                    DoAdjustImage(AdjustImageDirection.Bottom);
+                    if (EnableAdjustCtrl && EnableSlideDown)
+                        DoAdjustImage(AdjustImageDirection.Bottom);
                     break;
                 case Key.Up:
-                    DoAdjustImage(AdjustImageDirection.Up);
+                    if (EnableAdjustCtrl && EnableSlideUp)
+                        DoAdjustImage(AdjustImageDirection.Up);
                     break;
                 case Key.Left:
-                    DoAdjustImage(AdjustImageDirection.Left);
+                    if (EnableAdjustCtrl && EnableSlideLeft)
+                        DoAdjustImage(AdjustImageDirection.Left);
                     break;
                 case Key.Right:
-                    DoAdjustImage(AdjustImageDirection.Right);
+                    if (EnableAdjustCtrl && EnableSlideRight)
+                        DoAdjustImage(AdjustImageDirection.Right);
                     break;
             }
         }
@@ -325,9 +329,8 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
             {
                 double oldValue = _CropToolBorderHeight;
                 _CropToolBorderHeight = value;
-                // Change is raised only when the old height was above 30, so moving from 30 to
-                // another value sends no notification.
-                if (oldValue - 30 > double.Epsilon)
+                // Change is raised whenever the height differs from the old one.
+                if (Math.Abs(oldValue - value) > double.Epsilon)
                 {
                     RaisePropertyChanged("CropToolBorderHeight");
                 }

@@ -109,7 +109,7 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
         }
 
         /// <summary>
-        /// Returns false only when the user cancels the save dialog.
+        /// Returns false when the user cancels the save dialog or the image cannot be written.
         /// </summary>
         public override bool OnMenuCommand(AppMenuCommands cmd)
         {
@@ -290,11 +290,13 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                 // unmanaged code needs sleep after saving.
                 Thread.Sleep(100);
 
-                // A failed copy or delete is only logged; the method still resets the project and
-                // returns true.
+                // A failed copy is logged and returns false with the project kept; a failed delete
+                // of the temporary file is only logged.
+                bool copied = false;
                 try
                 {
                     File.Copy(tempfile, dlgSave.FileName, true);
+                    copied = true;
                     File.Delete(tempfile);
                 }
                 catch (Exception ex)
@@ -303,6 +305,10 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                     UTrace.TraceOut.Error("Fail to copy or delete anaglyph image in temporary folder.");
                 }
                 Mouse.PrimaryDevice.OverrideCursor = null;
+                if (!copied)
+                {
+                    return false;
+                }
                 // After a save, the project is flagged for reset and the app returns to the import
                 // step.
                 _AppController.ProjectData.ToReset = true;

@@ -56,7 +56,8 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
             get
             {
                 System.Drawing.Bitmap bitmap = Resources.GetFreeGlassesPromo;
-                // Each read makes a new GDI bitmap handle for the same resource.
+                // Each read makes a new GDI bitmap handle for the same resource, deleted with the
+                // bitmap once the source is made.
                 IntPtr bmpPt = bitmap.GetHbitmap();
 
                 BitmapSource bitmapSource =
@@ -65,6 +66,8 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                       IntPtr.Zero,
                       Int32Rect.Empty,
                       System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
+                Win32Functions.DeleteObject(bmpPt);
+                bitmap.Dispose();
                 return bitmapSource;
             }
         }

@@ -492,9 +492,11 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                     // dialogs keep the last good folder.
                     _AppController.LatestFolderPath = Path.GetDirectoryName(retVal);
                     // The saved anaglyph name comes from the file that holds the left view: the
-                    // left image of a pair, or the single file of a stereo or 2D import. A
-                    // right-image pick never changes it.
-                    if (isLeftImg || this.IsMPOFile(retVal) || imgFormat == OpenImageFormat.JPS ||
+                    // left image of a pair, or the single file of a stereo or 2D import, also when
+                    // picked through the right image's All filter. A right image of a pair never
+                    // changes it.
+                    if (isLeftImg || this.IsMPOFile(retVal) || this.IsJPSFile(retVal) || imgFormat == OpenImageFormat.JPS ||
+                        (imgFormat == OpenImageFormat.All && fileDlg.FilterIndex > 1) ||
                         imgFormat == OpenImageFormat.SidebySide || imgFormat == OpenImageFormat.OverUnder ||
                         imgFormat == OpenImageFormat.TwoDImage)
                     {
@@ -810,12 +812,12 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                     thumbHeight = ImportImageViewModel._MaxImgThumbHeight;
                 }
             }
-            else if (ImportImageViewModel._MaxImgThumbWidth < imgWidth)
+            else if (ImportImageViewModel._MaxImgThumbWidth <= imgWidth && ImportImageViewModel._MaxImgThumbHeight >= imgHeight)
             {
                 // width value will larger than \ImportImageViewModel._MaxImgWidth after scaled by \ImportImageViewModel._MaxImgHeight
                 thumbWidth = ImportImageViewModel._MaxImgThumbWidth;
-                // Only the width is over the limit here, or just at it. For example, 1200 x 300
-                // gives 600 x 150.
+                // Only the width is over the limit here, or just at it, while the height is within
+                // it. For example, 1200 x 300 gives 600 x 150.
                 thumbHeight = ImportImageViewModel._MaxImgThumbWidth * imgHeight / imgWidth;
             }
             else

@@ -402,10 +402,12 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
             // Falls back to "US" when no culture name matches.
             string countryCode = "US";
             // Takes the last two characters of the name of the last culture whose display name
-            // contains the location; an empty location matches every culture.
+            // names the location as a whole country after the language, as in "Spanish (Spain)";
+            // an empty location matches none.
             foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.AllCultures))
             {
-                if (ci.DisplayName.Contains(RegisterLocation) && ci.Name.Length >= 2)
+                string[] nameParts = ci.DisplayName.Split(new string[] { " (", ", ", ")" }, StringSplitOptions.RemoveEmptyEntries);
+                if (Array.IndexOf(nameParts, RegisterLocation) > 0 && ci.Name.Length >= 2)
                 {
                     countryCode = ci.Name.Substring(ci.Name.Length - 2);
                 }

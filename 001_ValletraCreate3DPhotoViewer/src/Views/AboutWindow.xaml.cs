@@ -19,6 +19,8 @@ namespace Valletra.Create3DPhotoViewer.Views
             {
                 TextRange range = new TextRange(AboutCopyright.ContentStart, AboutCopyright.ContentEnd);
                 range.Load(_vm.CopyrightStream, System.Windows.DataFormats.Rtf);
+                // The file is closed once read; the next About window opens it again.
+                _vm.CopyrightStream = null;
             }
         }
         #endregion

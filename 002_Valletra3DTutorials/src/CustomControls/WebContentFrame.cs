@@ -187,9 +187,11 @@ namespace Valletra._3DTutorials.CustomControls
 
         ~WebContentFrame()
         {
+            // The browser belongs to the UI thread, so it is disposed there, not on the
+            // finalizer thread.
             if (WebBrowserFrame != null)
             {
-                WebBrowserFrame.Dispose();
+                Dispatcher.BeginInvoke(new Action(WebBrowserFrame.Dispose));
             }
         }
 
@@ -208,7 +210,7 @@ namespace Valletra._3DTutorials.CustomControls
                 WebGrid.Loaded += new RoutedEventHandler(WebGrid_Loaded);
 
                 // Find the required controls and resources in the template.
-                WebStoryboard = WebGrid.FindResource("PART_WebStoryboard") as Storyboard;
+                WebStoryboard = WebGrid.TryFindResource("PART_WebStoryboard") as Storyboard;
                 BackgroundRectangle = WebGrid.FindName("PART_BackgroundRectangle") as Rectangle;
                 SpinnerImage = WebGrid.FindName("PART_SpinnerImage") as Image;
                 WebWindowsFormsHost = WebGrid.FindName("PART_FormsHost") as System.Windows.Forms.Integration.WindowsFormsHost;
@@ -249,8 +251,8 @@ namespace Valletra._3DTutorials.CustomControls
         private void WebBrowserFrame_Navigated(object sender, WebBrowserNavigatedEventArgs e)
         {
             // The WebBrowser shows its built-in error page from this host when a page cannot be
-            // loaded.
-            if (WebBrowserFrame.Document.Url.Host.Equals("ieframe.dll"))
+            // loaded. When the offline content fails as well, the error page is shown.
+            if (WebBrowserFrame.Document.Url.Host.Equals("ieframe.dll") && !_NavigationFailed)
             {
                 // navigation failed
                 _NavigationFailed = true;
@@ -279,7 +281,7 @@ namespace Valletra._3DTutorials.CustomControls
                 // Set the URL to go to based on whether or not we're online.
                 String url = EnableOnline && !_NavigationFailed ? OnlineContent : OfflineContent;
 
-                if (!EnableOnline || String.IsNullOrEmpty(url))
+                if (String.IsNullOrEmpty(url))
                 {
                     // The flag is cleared so the next reset tries the online page again instead of
                     // staying on the offline choice.

@@ -218,6 +218,7 @@ namespace Valletra._3DTutorials.Utils
                         {
                             _ComponentName = DefaultComponentName;
                         }
+                        regKey.Close();
                     }
                 }
                 return _ComponentName;
@@ -241,6 +242,7 @@ namespace Valletra._3DTutorials.Utils
                         {
                             _BuildLang = string.Empty;
                         }
+                        regKey.Close();
                     }
                 }
                 return _BuildLang;
@@ -317,6 +319,7 @@ namespace Valletra._3DTutorials.Utils
                         {
                             regKey.SetValue(RegistryProductNameKey, _ProductName);
                         }
+                        regKey.Close();
                     }
                 }
                 return _ProductName;
@@ -357,6 +360,7 @@ namespace Valletra._3DTutorials.Utils
                         {
                             _ProductID = (int)obj;
                         }
+                        regKey.Close();
                     }
                 }
                 return _ProductID;
@@ -377,6 +381,7 @@ namespace Valletra._3DTutorials.Utils
                         {
                             _TLA = DefaultTLA;
                         }
+                        regKey.Close();
                     }
                 }
                 return _TLA;
@@ -414,6 +419,7 @@ namespace Valletra._3DTutorials.Utils
                         {
                             _BuildNumber = string.Empty;
                         }
+                        regKey.Close();
                     }
                 }
                 return _BuildNumber;

@@ -141,7 +141,7 @@ namespace Valletra._3DTutorials.Utils
         /// <param name="ex">Exception.</param>
         public static void Info(ETraceInfo eLogInfo, Exception ex)
         {
-            TraceFormat(ETraceLevel.eTraceSimple, ETraceInfo.eTraceInfoMethodLineFile, ex);
+            TraceFormat(ETraceLevel.eTraceSimple, eLogInfo, ex);
         }
 
         #endregion
@@ -290,6 +290,7 @@ namespace Valletra._3DTutorials.Utils
             // SendMessage is synchronous: the receiving window reads the copied data before the
             // call returns. hTraceApp must be a handle from FindTraceApplication.
             SendMessage(hTraceApp, WM_COPYDATA, 0, ref cds);
+            Marshal.FreeHGlobal(cds.lpData);
         }
 
         protected static IntPtr FindTraceApplication()
@@ -345,8 +346,9 @@ namespace Valletra._3DTutorials.Utils
                 m_straComponent = component;
                 m_straMessage = message;
                 // Example: a 30-character message gives 81 + 30 + 1 = 112 bytes. The final 1 is
-                // the message's terminating null.
-                m_iSize = 81 + message.Length + 1; // 81 is the size of the structure up to m_straMessage
+                // the message's terminating null. Longer text than the field holds counts as its
+                // 1023 characters.
+                m_iSize = 81 + Math.Min(message.Length, UTraceSecrets.iSizeTraceMessage - 1) + 1; // 81 is the size of the structure up to m_straMessage
                 // Same value as UTraceSecrets.iSignature; the two must stay equal.
                 m_iSignature = 0x55543132;
                 m_eTraceLevel = (int)level;

@@ -191,6 +191,7 @@ namespace Valletra.Create3DPhotoViewer.Utils.UTrace
             // SendMessage is synchronous: the receiving window reads the copied data before the
             // call returns. hTraceApp must be a handle from FindTraceApplication.
             SendMessage(hTraceApp, WM_COPYDATA, 0, ref cds);
+            Marshal.FreeHGlobal(cds.lpData);
         }
 
         protected static IntPtr FindTraceApplication()
@@ -236,8 +237,9 @@ namespace Valletra.Create3DPhotoViewer.Utils.UTrace
                 m_straComponent = component;
                 m_straMessage = message;
                 // Example: a 30-character message gives 81 + 30 + 1 = 112 bytes. The final 1 is
-                // the message's terminating null.
-                m_iSize = 81 + message.Length + 1; // 81 is the size of the structure up to m_straMessage
+                // the message's terminating null. Longer text than the field holds counts as its
+                // 1023 characters.
+                m_iSize = 81 + Math.Min(message.Length, UTraceSecrets.iSizeTraceMessage - 1) + 1; // 81 is the size of the structure up to m_straMessage
                 // The signature the receiving window expects.
                 m_iSignature = 0x55543132;
                 m_eTraceLevel = (int)level;
