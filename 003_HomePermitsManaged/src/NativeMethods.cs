@@ -93,7 +93,7 @@ namespace HomePermitsManaged
         /// All four arguments are pinned UTF-16 pointers, valid only for the duration of the call.
         /// </summary>
         [DllImport("HomePermits.dll", EntryPoint = "WriteCookieValue", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int HomePermits_WriteCookieValue(char* D, char* N, char* KeyName, char* KeyValue);
+        public static extern int HomePermits_WriteCookieValue(char* Domain, char* CookieName, char* KeyName, char* KeyValue);
 
         /// <summary>
         /// The key comes back as a pointer to a VALLETRA_KEY_CONTENTS that the native library owns,
