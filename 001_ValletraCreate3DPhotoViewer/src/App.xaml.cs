@@ -171,7 +171,7 @@ namespace Valletra.Create3DPhotoViewer
             {
                 // The tutorial is found through the App Paths registry entry, whose default value
                 // holds the full executable path.
-                string keyName = string.Format("Software\\Microsoft\\Windows\\CurrentVersion\\App Paths\\{0}", "3DTutorials1.exe");
+                string keyName = string.Format("Software\\Microsoft\\Windows\\CurrentVersion\\App Paths\\{0}", Constants.InstalledTutorialAppName);
                 RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName);
 
                 if (null != key)
@@ -208,11 +208,11 @@ namespace Valletra.Create3DPhotoViewer
 
             // Try to get culture string from registry first
             // Registry key
-            RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Valletra\\PhotoCreator3D\\Preference");
+            RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Constants.RegistryPrefRootKey);
 
             if (null != key)
             {
-                cultureString = key.GetValue("Culture") as string;
+                cultureString = key.GetValue(Constants.RegistryCultureKey) as string;
                 key.Close();
             }
 
@@ -450,7 +450,7 @@ namespace Valletra.Create3DPhotoViewer
                     case AppMenuCommands.Help:
                         {
                             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles),
-                                                       String.Format("Valletra Shared\\{0}\\", "3DPhotoCreator"));
+                                                       String.Format("Valletra Shared\\{0}\\", Constants.HelpFolderName));
                             // Help is looked up in a folder named by the numeric LCID of the UI
                             // culture, for example 1033 for en-US, giving
                             // ...\3DPhotoCreator\1033\Help\3DPhotos.chm.
@@ -473,7 +473,7 @@ namespace Valletra.Create3DPhotoViewer
                                     && System.IO.File.Exists(Path.Combine(sb.ToString(), "3DPhotos.chm")) )
                                 {
                                     WindowInteropHelper helper = new WindowInteropHelper(this._AppWindow);
-                                    Win32Functions.HtmlHelp(helper.Handle, Path.Combine(sb.ToString(), "3DPhotos.chm"), 0, 0);
+                                    Win32Functions.HtmlHelp(helper.Handle, Path.Combine(sb.ToString(), "3DPhotos.chm"), (uint)Win32Functions.HTMLHelpCommand.HH_DISPLAY_TOPIC, 0);
                                 }
                             }
                         }

@@ -153,10 +153,10 @@ namespace Valletra._3DTutorials
                         XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag)));
 
             string userprefculture = string.Empty;
-            RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Valletra\\PhotoCreator3D\\Preference");
+            RegistryKey regKey = Registry.LocalMachine.OpenSubKey(UtilityFunctions.RegistryPrefRootKey);
             if ( regKey != null )
             {
-                userprefculture = regKey.GetValue("Culture") as string;
+                userprefculture = regKey.GetValue(UtilityFunctions.RegistryCultureKey) as string;
                 regKey.Close();
             }
 

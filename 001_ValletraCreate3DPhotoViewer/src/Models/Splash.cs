@@ -32,7 +32,7 @@ namespace Valletra.Create3DPhotoViewer.Models
             UTrace.TraceOut.Info("App BuildInfo: {0}", BuildInfo);
 
             // Measured in DateTime ticks of 100 ns, so 30,000,000 ticks is 3 seconds.
-            MinDisplayTime = 30000000;    // Splash shouldn't need to wait much - 3 seconds while things start up
+            MinDisplayTime = Constants.DefaultMinSplashDisplayTime;    // Splash shouldn't need to wait much - 3 seconds while things start up
             SetupImagePath();
         }
 

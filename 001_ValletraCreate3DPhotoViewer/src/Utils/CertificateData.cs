@@ -222,14 +222,14 @@ namespace Valletra.Create3DPhotoViewer.Utils
                     // CreateSubKey creates the preference key if it is missing. The name is
                     // written only when it differs from the stored one, including when nothing was
                     // stored.
-                    RegistryKey rkcu = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Valletra\\PhotoCreator3D\\Preference");
+                    RegistryKey rkcu = Registry.CurrentUser.CreateSubKey(Constants.RegistryPrefRootKey);
                     if (rkcu != null)
                     {
-                        string prevProdName = rkcu.GetValue("ProductName") as string;
+                        string prevProdName = rkcu.GetValue(Constants.RegistryProductNameKey) as string;
                         if (String.Compare(prevProdName, _ProductName) != 0)    
                         {
                             // if null or different values, record it
-                            rkcu.SetValue("ProductName", _ProductName);
+                            rkcu.SetValue(Constants.RegistryProductNameKey, _ProductName);
                         }
                         rkcu.Close();
                     }

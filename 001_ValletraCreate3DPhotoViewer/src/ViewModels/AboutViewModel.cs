@@ -75,10 +75,10 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
             }
 
             // Check the HKLM..\AboutInfo
-            RegistryKey moduleKey = Registry.LocalMachine.OpenSubKey("Software\\Valletra\\PhotoCreator3D\\AboutInfo");
+            RegistryKey moduleKey = Registry.LocalMachine.OpenSubKey(Constants.RegistryEMCAboutInfoKey);
             if (moduleKey != null)
             {
-                _rtfPath = (string)moduleKey.GetValue("LegalRTF Path");
+                _rtfPath = (string)moduleKey.GetValue(Constants.RegistryLegalRTFPathKey);
                 if (_rtfPath != null)
                 {
                     // File name carries the UI culture LCID. For example, 1033 gives

@@ -297,9 +297,7 @@ namespace Valletra._3DTutorials.Utils
         {
             // FindWindow returns IntPtr.Zero when no window of this class exists, so callers must
             // check for that before sending.
-            IntPtr hApp = FindWindow("Sonic Solutions::Trace::1.0", null);
-
-            return (hApp);
+            return FindWindow(UTraceSecrets.strTraceWindowClassName, null);
         }
 
         #endregion
@@ -349,8 +347,7 @@ namespace Valletra._3DTutorials.Utils
                 // the message's terminating null. Longer text than the field holds counts as its
                 // 1023 characters.
                 m_iSize = 81 + Math.Min(message.Length, UTraceSecrets.iSizeTraceMessage - 1) + 1; // 81 is the size of the structure up to m_straMessage
-                // Same value as UTraceSecrets.iSignature; the two must stay equal.
-                m_iSignature = 0x55543132;
+                m_iSignature = UTraceSecrets.iSignature;
                 m_eTraceLevel = (int)level;
             }
 

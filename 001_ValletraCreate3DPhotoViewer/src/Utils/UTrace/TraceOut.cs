@@ -198,9 +198,7 @@ namespace Valletra.Create3DPhotoViewer.Utils.UTrace
         {
             // FindWindow returns IntPtr.Zero when no window of this class exists, so callers must
             // check for that before sending.
-            IntPtr hApp = FindWindow("Sonic Solutions::Trace::1.0", null);
-
-            return (hApp);
+            return FindWindow("Sonic Solutions::Trace::1.0", null);
         }
 
         #endregion
