@@ -81,9 +81,7 @@ namespace Valletra._3DTutorials
             // ComposeRedirectURL.
             UtilityFunctions.Initialize(Valletra._3DTutorials.Properties.Settings.Default);
 
-            String traceMessage = "Creating and Showing splash window at {0}";
-            Object[] traceItems = { System.DateTime.Now.ToLongTimeString() };
-            TraceOut.Info(traceMessage, traceItems);
+            TraceOut.Info("Creating and Showing splash window at {0}", System.DateTime.Now.ToLongTimeString());
 
             Initialize();
 
@@ -182,16 +180,10 @@ namespace Valletra._3DTutorials
         /// </summary>
         void Initialize()
         {
-            bool SaveSettings = false;
             if ( string.IsNullOrEmpty(Valletra._3DTutorials.Properties.Settings.Default.FirstLaunchDate) )
             {
                 Valletra._3DTutorials.Properties.Settings.Default.FirstLaunchDate = DateTime.Now.ToString();
                 Valletra._3DTutorials.Properties.Settings.Default.IsFirstLaunch = false;
-                SaveSettings = true;
-            }
-
-            if ( SaveSettings )
-            {
                 Valletra._3DTutorials.Properties.Settings.Default.Save();
             }
         }

@@ -373,26 +373,25 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
             {
                 uint width = 0;
                 uint height = 0;
-                var apsz = new int[] { 0 };
+                int hBitmap = 0;
 
                 if (_AppController.ProjectData.Changed) // Step 1. Get Anaglyph image from library
                 {
                     _AnaglyphMaker.Make();  // Call library to generate Anaglyph model
                     _AnaglyphMaker.GetAnaglyphHeight(out height);   // GetCurrentHeight
                     _AnaglyphMaker.GetAnaglyphWidth(out width);     // GetCurrentWidth
-                    apsz[0] = 0;
-                    _AnaglyphMaker.GetAnaglyphBitmap(out apsz[0]);  // GetCurrentBitMap
+                    _AnaglyphMaker.GetAnaglyphBitmap(out hBitmap);  // GetCurrentBitMap
 
                     _AppController.ProjectData.Changed = false;
                     EditImageSourceStretch = Stretch.Uniform;
                     // Example: a 4000x3000 anaglyph is scaled to 1280 x 1280*3000/4000 = 960.
                     if (width < _MaxImgThumbWidth)
                     {
-                        _EditImageSource = UtilityFunctions.FromHBitmap(apsz[0]);
+                        _EditImageSource = UtilityFunctions.FromHBitmap(hBitmap);
                     }
                     else
                     {
-                        _EditImageSource = UtilityFunctions.FromHBitmap(apsz[0], _MaxImgThumbWidth, _MaxImgThumbWidth * height / width);
+                        _EditImageSource = UtilityFunctions.FromHBitmap(hBitmap, _MaxImgThumbWidth, _MaxImgThumbWidth * height / width);
                     }
                     return _EditImageSource;
                 }
@@ -434,13 +433,13 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
 
                     height = (uint)(nBottom - nTop);
                     width = (uint)(nRight - nLeft);
-                    _AnaglyphMaker.GetCropImageBitmap(out apsz[0]);
+                    _AnaglyphMaker.GetCropImageBitmap(out hBitmap);
 
                     // The thumb shrinks by the kept fraction, e.g. 800 * (1 - 0.1 - 0.2) = 560, so
                     // the cropped preview keeps its on-screen scale.
                     ImgThumbWidth *= (1.0f - crop.Left - crop.Right);
                     ImgThumbHeight *= (1.0f - crop.Bottom - crop.Top);
-                    _EditImageSource = UtilityFunctions.FromHBitmap(apsz[0], (uint)ImgThumbWidth, (uint)ImgThumbHeight);
+                    _EditImageSource = UtilityFunctions.FromHBitmap(hBitmap, (uint)ImgThumbWidth, (uint)ImgThumbHeight);
                     ShowCropCtrl = false;
                     ShowCropCtrlBorder = Brushes.White;
                     // The crop box is reset to the new thumb size, and the adjust controls are
@@ -464,10 +463,9 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                     AdjustCtrl.Reset();
                     CropCtrl.Reset();
                     AdjustCtrl.ImgResetChanged = false;
-                    apsz[0] = 0;
-                    _AnaglyphMaker.GetAnaglyphBitmap(out apsz[0]);  // GetCurrentBitMap
+                    _AnaglyphMaker.GetAnaglyphBitmap(out hBitmap);  // GetCurrentBitMap
                     EditImageSourceStretch = Stretch.Uniform;
-                    _EditImageSource = UtilityFunctions.FromHBitmap(apsz[0]);
+                    _EditImageSource = UtilityFunctions.FromHBitmap(hBitmap);
                     return _EditImageSource;
                 }
                 else if (AdjustCtrl.ImgDepthAdjusted != AdjustImageDirection.None) // Step 2.6 Adjust depth
@@ -511,19 +509,18 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                         _AnaglyphMaker.AdjustAnaglyphDepth(AdjustCtrl.OffsetX, AdjustCtrl.OffsetY);
                         _AnaglyphMaker.GetAnaglyphHeight(out height);
                         _AnaglyphMaker.GetAnaglyphWidth(out width);
-                        apsz[0] = 0;
-                        _AnaglyphMaker.GetAnaglyphBitmap(out apsz[0]);
+                        _AnaglyphMaker.GetAnaglyphBitmap(out hBitmap);
                         // Horizontal shifts keep the thumb height and derive the width from the
                         // new aspect; vertical shifts keep the width. The thumb size is truncated
                         // to uint first. Example: height 600 with a 1990x1500 anaglyph gives width
                         // 600*1990/1500 = 796.
                         if (AdjustCtrl.ImgDepthAdjusted == AdjustImageDirection.Left || AdjustCtrl.ImgDepthAdjusted == AdjustImageDirection.Right)
                         {
-                            _EditImageSource = UtilityFunctions.FromHBitmap(apsz[0], (uint)ImgThumbHeight * width / height, (uint)ImgThumbHeight);
+                            _EditImageSource = UtilityFunctions.FromHBitmap(hBitmap, (uint)ImgThumbHeight * width / height, (uint)ImgThumbHeight);
                         }
                         else if (AdjustCtrl.ImgDepthAdjusted == AdjustImageDirection.Up || AdjustCtrl.ImgDepthAdjusted == AdjustImageDirection.Bottom)
                         {
-                            _EditImageSource = UtilityFunctions.FromHBitmap(apsz[0], (uint)ImgThumbWidth, (uint)ImgThumbWidth * height / width);
+                            _EditImageSource = UtilityFunctions.FromHBitmap(hBitmap, (uint)ImgThumbWidth, (uint)ImgThumbWidth * height / width);
                         }
 
                         AdjustCtrl.EnableAdjustDepth(true, true, true, true);
@@ -545,9 +542,8 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
 
                 // Shared end for colour mode, rotation, size restore, thumb resize and unexpected
                 // reads: redraw the anaglyph at the current thumb size.
-                apsz[0] = 0;
-                _AnaglyphMaker.GetAnaglyphBitmap(out apsz[0]);
-                _EditImageSource = UtilityFunctions.FromHBitmap(apsz[0], (uint)ImgThumbWidth, (uint)ImgThumbHeight);
+                _AnaglyphMaker.GetAnaglyphBitmap(out hBitmap);
+                _EditImageSource = UtilityFunctions.FromHBitmap(hBitmap, (uint)ImgThumbWidth, (uint)ImgThumbHeight);
                 return _EditImageSource;
             }
         }

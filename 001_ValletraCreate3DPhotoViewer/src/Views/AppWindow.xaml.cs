@@ -106,7 +106,7 @@ namespace Valletra.Create3DPhotoViewer.Views
                         case WMSZ_RIGHT:
                             //Right side
                             rect.right = rect.left + (int)((rect.bottom - rect.top)
-                             * (ActualWidth / (double)ActualHeight));
+                             * (ActualWidth / ActualHeight));
                             break;
                         case WMSZ_LEFT:
                             //Left side

@@ -383,7 +383,7 @@ namespace Valletra._3DTutorials.CustomControls
         public bool ScaleDPISetting
         {
             get { return (bool)GetValue(ScaleDPISettingProperty); }
-            set { SetValue(ScaleDPISettingProperty, (bool)value); }
+            set { SetValue(ScaleDPISettingProperty, value); }
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace Valletra._3DTutorials.CustomControls
         public int CornerRadius
         {
             get { return (int)GetValue(CornerRadiusProperty); }
-            set { SetValue(CornerRadiusProperty, (int)value); }
+            set { SetValue(CornerRadiusProperty, value); }
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ namespace Valletra._3DTutorials.CustomControls
         public string OnlineContent
         {
             get { return (string)GetValue(OnlineContentProperty); }
-            set { SetValue(OnlineContentProperty, (string)value); }
+            set { SetValue(OnlineContentProperty, value); }
         }
 
         /// <summary>
@@ -412,7 +412,7 @@ namespace Valletra._3DTutorials.CustomControls
         public string OfflineContent
         {
             get { return (string)GetValue(OfflineContentProperty); }
-            set { SetValue(OfflineContentProperty, (string)value); }
+            set { SetValue(OfflineContentProperty, value); }
         }
 
         /// <summary>
@@ -469,7 +469,7 @@ namespace Valletra._3DTutorials.CustomControls
         public bool EnableAnimations
         {
             get { return (bool)GetValue(EnableAnimationsProperty); }
-            set { SetValue(EnableAnimationsProperty, (bool)value); }
+            set { SetValue(EnableAnimationsProperty, value); }
         }
 
         /// <summary>
@@ -493,7 +493,7 @@ namespace Valletra._3DTutorials.CustomControls
         public bool EnableOnline
         {
             get { return (bool)GetValue(EnableOnlineProperty); }
-            set { SetValue(EnableOnlineProperty, (bool)value); }
+            set { SetValue(EnableOnlineProperty, value); }
         }
 
         /// <summary>
@@ -540,7 +540,7 @@ namespace Valletra._3DTutorials.CustomControls
         private bool ShowWebControl
         {
             get { return (bool)GetValue(ShowWebControlProperty); }
-            set { SetValue(ShowWebControlProperty, (bool)value); }
+            set { SetValue(ShowWebControlProperty, value); }
         }
 
         /// <summary>

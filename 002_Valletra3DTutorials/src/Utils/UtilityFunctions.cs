@@ -440,7 +440,7 @@ namespace Valletra._3DTutorials.Utils
                     }
                     else
                     {
-                        TraceOut.Error( "No SuiteGUID returned" , new object[0] );
+                        TraceOut.Error( "No SuiteGUID returned" );
                     }
                 }
                 return _SuiteGUID;
@@ -464,11 +464,9 @@ namespace Valletra._3DTutorials.Utils
             var FirstLaunchDate = (string)_AppSettings["FirstLaunchDate"];
             var IsFirstLaunch = (bool)_AppSettings["IsFirstLaunch"];
 
-            String url;
-
             // Build language "ESN" is sent as "ESP"; other codes pass through. The trial argument
             // is always 1 and the serial is blank.
-            url = String.Format(_RedirectURLEx,
+            String url = String.Format(_RedirectURLEx,
                     String.Empty,
                     ProductID,
                     String.Compare(BuildLang, "ESN", true) == 0 ? "ESP" : BuildLang,
@@ -478,9 +476,7 @@ namespace Valletra._3DTutorials.Utils
             // Only spaces are escaped; other characters go into the URL as they are.
             url = url.Replace(" ", "%20");
 
-            String traceString = @"ComposeRedirectURL( ""{0}"" ) returning ""{1}""";
-            Object[] traceObjs = { redirectID, url };
-            TraceOut.Info(traceString, traceObjs);
+            TraceOut.Info(@"ComposeRedirectURL( ""{0}"" ) returning ""{1}""", redirectID, url);
 
             return url;
         }
@@ -528,7 +524,7 @@ namespace Valletra._3DTutorials.Utils
                 }
                 else
                 {
-                    TraceOut.Error("GetCertificateString: Unable to determine local CertificateGUID" , new object[0]);
+                    TraceOut.Error("GetCertificateString: Unable to determine local CertificateGUID");
                 }
             }
             catch ( Exception ex )
