@@ -146,10 +146,8 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
 
             // inverseDirection picks which handle of the pair moves. For SizeNWSE, true moves
             // right and bottom, false moves left and top.
-            var cursorDirection = direction;
-
             // User is using one of the crop tool handles in order to resize the crop rectangle
-            if (cursorDirection == Cursors.SizeNWSE)
+            if (direction == Cursors.SizeNWSE)
             {
                 // Reset the crop rect according to the thumb pos of the crop tool handle
                 if (inverseDirection)
@@ -201,7 +199,7 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                 RaisePropertyChanged("CropRectMargin");
                 RaisePropertyChanged("EditImageShadowBorder");
             }
-            else if (cursorDirection == Cursors.SizeWE)
+            else if (direction == Cursors.SizeWE)
             {
                 if (inverseDirection)
                 {
@@ -229,7 +227,7 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                 RaisePropertyChanged("CropRectMargin");
                 RaisePropertyChanged("EditImageShadowBorder");
             }
-            else if (cursorDirection == Cursors.SizeNESW)
+            else if (direction == Cursors.SizeNESW)
             {
                 // For SizeNESW, true moves right and top, false moves left and bottom.
                 if (inverseDirection)
@@ -274,7 +272,7 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
                 RaisePropertyChanged("CropRectMargin");
                 RaisePropertyChanged("EditImageShadowBorder");
             }
-            else if (cursorDirection == Cursors.SizeNS)
+            else if (direction == Cursors.SizeNS)
             {
                 // Here true moves the top edge and false the bottom edge.
                 if (inverseDirection)

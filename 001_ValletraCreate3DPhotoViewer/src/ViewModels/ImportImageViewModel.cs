@@ -114,7 +114,7 @@ namespace Valletra.Create3DPhotoViewer.ViewModels
 
         #endregion
 
-        #region Constructor, Destructor, Init== methods
+        #region Constructor, Destructor, Init methods
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ImportImageViewModel"/> class.
